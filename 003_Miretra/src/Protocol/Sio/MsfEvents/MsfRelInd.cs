@@ -1,0 +1,64 @@
+namespace Miretra.Protocol.Sio.MsfEvents
+{
+	using System;
+
+	internal class MsfRelInd :SioNdu
+	{
+		public const byte Code			= 0x26;
+		private byte		reason;
+
+		public string LocalNo
+		{
+			get{ return localNo;}
+			set{ localNo = value;}
+		}
+		public byte Reason
+		{
+			get{ return reason;}
+			set{ reason = value;}
+		}
+
+		private string	localNo = string.Empty;
+
+		public MsfRelInd(string localNo, byte reason)
+		{
+			this.localNo = localNo;
+			this.reason = reason;
+		}
+
+		public MsfRelInd()
+		{
+		}
+
+		public MsfRelInd(byte[] data)
+		{
+			if(data == null || data.Length < 5)
+				throw new ArgumentException("Frame is too short.", "data");
+			// The local number starts at byte 3 and the reason is always the last byte. Frames
+			// under 5 bytes are rejected.
+			localNo = encoding.GetString(data, 3, data.Length-5);
+			reason = data[data.Length-1];
+		}
+
+
+		protected override byte[] MakeByteArray()
+		{
+			byte[] temp1 = encoding.GetBytes(localNo);
+			// Layout: group, code, total length, number bytes, reason. The length byte counts the
+			// whole frame and wraps above 255.
+			int len = 4 + temp1.Length;
+     		byte[] temp = new byte[len];
+			temp[0] = (byte) Events.Msf;
+			temp[1] = Code;
+			temp[2] = (byte) len;
+			int count = 3;
+
+			temp1.CopyTo(temp, count);
+			count += temp1.Length;
+			temp[count++] = reason;
+
+			return temp;
+
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Xml.Linq;
+
+namespace Miretra.Protocols.Kirk.Msf
+{
+    /// <summary>
+    /// Wraps a received "new" sub-event. Cr is null when the element has no "cr" attribute.
+    /// </summary>
+    public class SubEventNew : ISubEvent
+    {
+        private XElement xElement;
+
+        public XElement GetXElement()
+        {
+            return xElement;
+        }
+
+        public string Cr
+        {
+            get
+            {
+                XAttribute attribute = this.xElement.Attribute("cr");
+
+                return attribute == null ? null : attribute.Value;
+            }
+        }
+
+        public SubEventNew(XElement xElement)
+        {
+            this.xElement = xElement;
+        }
+    }
+}
