@@ -41,6 +41,7 @@ namespace Miretra.Protocols.Kirk.Msf
         // Stack flags controlling if the event is placed on top/bottom in the alarm queue, or if it should not be stacked (will then overwrite current alarm)
         // The alert tone chooses handset alert tone on the last pattern if the pattern is the standard one.
         SaveInStack             = 0x00000100,   // 1: The message is a push-message and need to be displayed even in headset mode (when power button is disabled). The alarm is stored in the alarm stack. Placed at the end of the last stored alarm. 0: Old message. The message is shown immediately and not stored
+        KeyNotification         = 0x00000200,   // 1: Each key pressed on the handset during the call is reported back as a user-info event. 0: Key presses are not reported
         /// <summary>
         /// Bits 12 and 16 end up in the first "ext" byte along with SaveInStack.
         /// </summary>
