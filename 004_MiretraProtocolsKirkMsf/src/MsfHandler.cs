@@ -235,8 +235,10 @@ namespace Miretra.Protocols.Kirk.Msf
                                             brokenTextCalls.Add(textCall);
                                         }
                                     }
-                                    else
+                                    else if (IsConnected)
                                     {
+                                        // A call is set up only once login, init and listen
+                                        // are done, so the setup's reply carries its reference.
                                         textCall.OnInit();
 
                                         // Setup runs off this thread so a slow OnSetup does not
