@@ -44,9 +44,9 @@ namespace Miretra.Protocol.Sio.MsfEvents
 		protected override byte[] MakeByteArray()
 		{
 			byte[] temp1 = encoding.GetBytes(localNo);
-			// Layout: group, code, total length, number bytes, reason. The length byte counts the
-			// whole frame and wraps above 255.
-			int len = 4 + temp1.Length;
+			// Layout: group, code, total length, number bytes, a zero ending the number, reason.
+			// The length byte counts the whole frame and wraps above 255.
+			int len = 5 + temp1.Length;
      		byte[] temp = new byte[len];
 			temp[0] = (byte) Events.Msf;
 			temp[1] = Code;
@@ -55,6 +55,7 @@ namespace Miretra.Protocol.Sio.MsfEvents
 
 			temp1.CopyTo(temp, count);
 			count += temp1.Length;
+			temp[count++] = 0;
 			temp[count++] = reason;
 
 			return temp;

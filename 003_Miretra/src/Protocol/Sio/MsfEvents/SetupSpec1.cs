@@ -33,7 +33,7 @@ namespace Miretra.Protocol.Sio.MsfEvents
 			rightArrowKeyEnable = ((b & (1 << 4)) != 0);
 			leftArrowKeyEnable = ((b & (1 << 3)) != 0);
 			// Only the low three bits are kept, so the index is 0..7; for example 0xA5 gives text
-			// call and right arrow key enable set, index 5.
+			// call and left arrow display set, index 5.
 			alertTypeIndex = (byte)(b & 0x7);
 		}
 		
