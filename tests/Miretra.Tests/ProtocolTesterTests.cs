@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Miretra.Tests
 {
+    [Collection("CommunicationTrace")]
     public class ProtocolTesterTests
     {
         static byte[] Sent(string protocolName, string id, string type)

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Miretra.Tests
 {
+	[Collection("CommunicationTrace")]
 	public class SioTests
 	{
 		[Fact]
