@@ -10,7 +10,6 @@ namespace Common.Utilities.Binding
     /// <typeparam name="T">Item type.</typeparam>
     public class SortableBindingList<T> : BindingList<T>
     {
-        private bool isSorted;
         private PropertyDescriptor sortProperty;
         private ListSortDirection sortDirection;
 
@@ -26,7 +25,7 @@ namespace Common.Utilities.Binding
 
         protected override bool IsSortedCore
         {
-            get { return isSorted; }
+            get { return sortProperty != null; }
         }
 
         protected override PropertyDescriptor SortPropertyCore
@@ -54,7 +53,6 @@ namespace Common.Utilities.Binding
 
             sortProperty = prop;
             sortDirection = direction;
-            isSorted = true;
             OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
@@ -72,7 +70,6 @@ namespace Common.Utilities.Binding
             }
 
             sortProperty = null;
-            isSorted = false;
             OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
     }

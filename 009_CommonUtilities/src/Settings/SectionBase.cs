@@ -13,7 +13,7 @@ namespace Common.Utilities.Settings
         private ISection owner;
         private readonly TraceableCollection<ISection> subsections = new TraceableCollection<ISection>();
         /// <summary>
-        /// Setting values by name; GetSettingNames gives them in the order they were first set.
+        /// Setting values by name; GetSettingNames gives them in the order they were first set while none is removed.
         /// </summary>
         private readonly Dictionary<string, object> settings = new Dictionary<string, object>();
 
