@@ -92,8 +92,8 @@ namespace Miretra.Tests
                     protocol.SendAlarm("1234", "RESET");
                     byte[] alarm = line.Read(22);
                     Assert.Equal(new byte[] { 0x18, 0x4E, 0x02, 12, 98, 19, 0, 20 }, alarm.Take(8).ToArray());
-                    // Ones digit, thousands digit and the type; byte 9 is not checked.
-                    Assert.Equal(new byte[] { 4, 1, 3 }, new[] { alarm[8], alarm[10], alarm[11] });
+                    // Ones, tens and hundreds, thousands, then the type.
+                    Assert.Equal(new byte[] { 4, 23, 1, 3 }, alarm.Skip(8).Take(4).ToArray());
                     Assert.True(alarm[12] < 24 && alarm[13] < 60 && alarm[14] < 60 && alarm[15] >= 1 && alarm[15] <= 31 && alarm[16] >= 1 && alarm[16] <= 12 && alarm[17] < 100);
                     ushort crc = Kermit(alarm, 20);
                     Assert.Equal(new[] { (byte)crc, (byte)(crc >> 8) }, alarm.Skip(20).ToArray());

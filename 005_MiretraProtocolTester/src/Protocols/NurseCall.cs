@@ -253,8 +253,8 @@ namespace Miretra.ProtocolTester.Protocols {
             // range-checked before the byte cast.
             int alarmId = int.Parse(id);
             alarmMessage[8] = (byte)(alarmId % 10);
-            alarmMessage[9] = (byte)((alarmId / 10) - (alarmMessage[8] * 100));
             alarmMessage[10] = (byte)(alarmId / 1000);
+            alarmMessage[9] = (byte)((alarmId / 10) - (alarmMessage[10] * 100));
 
             alarmMessage[11] = ConvertType(type);
 
