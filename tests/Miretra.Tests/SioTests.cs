@@ -51,6 +51,18 @@ namespace Miretra.Tests
 					lock (queue)
 						Assert.Equal("1234", ((MsfSetupReqFormatII) queue.Single()).LocalNo);
 
+					// The end marker's DLE is not handed on, so the last field, here the reason, is read right.
+					line.Write(0x05, (byte) '2');
+					line.Read(1);
+					frame = new MsfRelInd("5678", 0x02).ToByteArray(out checksum);
+					line.Write(new byte[] { 0x08 }.Concat(frame).Concat(new byte[] { 0x10, 0x1E, checksum }).ToArray());
+					Assert.Equal(new byte[] { 0x08, 0x06 }, line.Read(2));
+					lock (queue)
+					{
+						var received = (MsfRelInd) queue.Last();
+						Assert.Equal(new object[] { "5678", (byte) 0x02 }, new object[] { received.LocalNo, received.Reason });
+					}
+
 					line.Write(0x05, (byte) '1');
 					Assert.Equal(new byte[] { 0x00 }, line.Read(1));
 					byte[] release = line.ReadUntil(0x1E);
@@ -131,6 +143,14 @@ namespace Miretra.Tests
 			Assert.False(spec2.SaveInStack || spec2.KeyNotification || spec2.PartialUnlock);
 			Assert.Equal(0x00, spec2.ToByte());
 			Assert.Equal(0x12, new SetupSpec2(0x12).ToByte());
+
+			// The function takes bits 5 to 7 and leaves the four flag bits alone.
+			var spec3 = new SetupSpec3(0xA9);
+			Assert.True(spec3.MsfUp && spec3.VibrateTone);
+			Assert.False(spec3.VibrateAlways || spec3.AlertAlways);
+			Assert.Equal(5, spec3.Function);
+			Assert.Equal(0xA9, spec3.ToByte());
+			Assert.Equal(0x20, new SetupSpec3(false, false, false, false, 1).ToByte());
 		}
 	}
 }

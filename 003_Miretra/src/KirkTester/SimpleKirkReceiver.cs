@@ -200,11 +200,10 @@ namespace Miretra.KirkTester
 							state = States.Idle;
 							firstTime = true;
 							
-							// The copy skips the sequence number and leaves one trailing byte
-							// zero, which is the stored DLE overwritten with zero in a
-							// one-byte-shorter span.
-							byte[] tmpbuffer = new byte[receiveIndex];
-							Array.Copy(receiveBuffer, 1, tmpbuffer, 0, receiveIndex - 1);
+							// The copy skips the sequence number and the stored DLE of the
+							// end marker, so only the message itself is handed on.
+							byte[] tmpbuffer = new byte[Math.Max(receiveIndex - 2, 0)];
+							Array.Copy(receiveBuffer, 1, tmpbuffer, 0, tmpbuffer.Length);
 							SioNdu ndu = SioNdu.FromByteArray(tmpbuffer);
 							if (ndu != null)
 							{

@@ -2,7 +2,7 @@ namespace Miretra.Protocol.Sio.MsfEvents
 {
 	/// <summary>
 	/// Alert options packed into one byte: bit0 msfUp, bit1 vibrateAlways, bit2 alertAlways, bit3
-	/// vibrateTone.
+	/// vibrateTone, bits 5-7 the function.
 	/// </summary>
 	internal class SetupSpec3
 	{
@@ -59,12 +59,12 @@ namespace Miretra.Protocol.Sio.MsfEvents
 			vibrateAlways = ((b & 0x02) != 0);
 			alertAlways = ((b & 0x04) != 0);
 			vibrateTone = ((b & 0x08) != 0);
-			function = (byte)((b & 0x07)<<5);
+			function = (byte)((b>>5) & 0x07);
 		}
 
 		public byte ToByte()
 		{
-			byte	temp = (byte)((function>>5) & 0x07);
+			byte	temp = (byte)((function & 0x07)<<5);
 			temp |= (byte)(vibrateAlways ? 0x02 : 0x00);
 			temp |= (byte)(msfUp ? 0x01 : 0x00);
 			temp |= (byte)(alertAlways ? 0x04 : 0x00);
