@@ -37,8 +37,14 @@ namespace Miretra.Protocols.Kirk.Msf
         {
             TargetInfo t = (TargetInfo)o;
             // DynamicInvoke runs late-bound and wraps handler exceptions in
-            // TargetInvocationException, which nothing here catches.
-            t.Target.DynamicInvoke(t.Args);
+            // TargetInvocationException, which is dropped here so that it cannot end the process.
+            try
+            {
+                t.Target.DynamicInvoke(t.Args);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

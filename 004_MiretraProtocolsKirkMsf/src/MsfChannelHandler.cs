@@ -79,10 +79,8 @@ namespace Miretra.Protocols.Kirk.Msf
                 // write can release the wait.
                 responseReceived.Reset();
                 writer.WriteMessage(message);
-                // After 5000 ms with no message, the previous receivedResponse is returned, which
-                // may be a stale message or null.
-                responseReceived.WaitOne(5000, false);
-                return receivedResponse;
+                // After 5000 ms with no message, null is returned, as when the channel is stopped.
+                return responseReceived.WaitOne(5000, false) ? receivedResponse : null;
             }
         }
 
@@ -175,30 +173,28 @@ namespace Miretra.Protocols.Kirk.Msf
             {
                 // Events are raised on thread-pool threads, so handlers can run concurrently and
                 // out of order with respect to the reader.
-                CallCreated.BeginInvoke(this, new CallSetupEventArgs(cr, ReleaseReason.NormalRelease), 
-                    OnCallCreatedEnd, this);
+                BeginInvokeEach(CallCreated, new CallSetupEventArgs(cr, ReleaseReason.NormalRelease), 
+                    OnCallCreatedEnd);
             }
         }
 
         void OnCallCreatedEnd(IAsyncResult result)
         {
-            // EndInvoke rethrows a handler's exception on the pool thread, and nothing catches it
-            // there.
-            CallCreated.EndInvoke(result);
+            EndInvokeOne<CallSetupEventArgs>(result);
         }
 
         void OnCallConnected(string cr)
         {
             if (CallConnected != null)
             {
-                CallConnected.BeginInvoke(this, new CallSetupEventArgs(cr, ReleaseReason.NormalRelease), 
-                    CallConnectedEnd, this);
+                BeginInvokeEach(CallConnected, new CallSetupEventArgs(cr, ReleaseReason.NormalRelease), 
+                    CallConnectedEnd);
             }
         }
 
         void CallConnectedEnd(IAsyncResult result)
         {
-            CallConnected.EndInvoke(result);
+            EndInvokeOne<CallSetupEventArgs>(result);
         }
 
         void OnCallReleased(string cr, string reason)
@@ -212,118 +208,142 @@ namespace Miretra.Protocols.Kirk.Msf
                 {
                     reasonVal = 0x0f;
                 }
-                CallReleased.BeginInvoke(this, new CallSetupEventArgs(cr, (ReleaseReason)reasonVal), OnCallReleasedEnd, this);
+                BeginInvokeEach(CallReleased, new CallSetupEventArgs(cr, (ReleaseReason)reasonVal), OnCallReleasedEnd);
             }
         }
 
         void OnCallReleasedEnd(IAsyncResult result)
         {
-            CallReleased.EndInvoke(result);
+            EndInvokeOne<CallSetupEventArgs>(result);
         }
 
         void OnSessionCreated(string id)
         {
             if (SessionCreated != null)
             {
-                SessionCreated.BeginInvoke(this, new SessionCreatedEventArgs(id), OnSessionCreatedEnd, this);
+                BeginInvokeEach(SessionCreated, new SessionCreatedEventArgs(id), OnSessionCreatedEnd);
             }
         }
 
         void OnSessionCreatedEnd(IAsyncResult result)
         {
-            SessionCreated.EndInvoke(result);
+            EndInvokeOne<SessionCreatedEventArgs>(result);
         }
 
         void OnLoginAccepted()
         {
             if (LoginAccepted != null)
             {
-                LoginAccepted.BeginInvoke(this, new EventArgs(), OnLoginAcceptedEnd, this);
+                BeginInvokeEach(LoginAccepted, new EventArgs(), OnLoginAcceptedEnd);
             }
         }
 
         void OnLoginAcceptedEnd(IAsyncResult result)
         {
-            LoginAccepted.EndInvoke(result);
+            EndInvokeOne<EventArgs>(result);
         }
 
         void OnUnknownMessage(IMsfMessage msf)
         {
             if (UnknownMessage != null)
             {
-                UnknownMessage.BeginInvoke(this, new MsfMessageEventArgs(msf), OnUnknownMessageEnd, this);
+                BeginInvokeEach(UnknownMessage, new MsfMessageEventArgs(msf), OnUnknownMessageEnd);
             }
         }
 
         void OnUnknownMessageEnd(IAsyncResult result)
         {
-            UnknownMessage.EndInvoke(result);
+            EndInvokeOne<MsfMessageEventArgs>(result);
         }
 
         void OnKeyPressed(string cr, string key)
         {
             if (KeyPressed != null)
             {
-                KeyPressed.BeginInvoke(this, new KeyPressedEventArgs(cr, key), OnKeyPressedEnd, this);
+                BeginInvokeEach(KeyPressed, new KeyPressedEventArgs(cr, key), OnKeyPressedEnd);
             }
         }
 
         void OnKeyPressedEnd(IAsyncResult result)
         {
-            KeyPressed.EndInvoke(result);
+            EndInvokeOne<KeyPressedEventArgs>(result);
         }
 
         void OnMsfError(string error)
         {
             if (MsfError != null)
             {
-                MsfError.BeginInvoke(this, new MsfErrorEventArgs(error), OnMsfErrorEnd, this);
+                BeginInvokeEach(MsfError, new MsfErrorEventArgs(error), OnMsfErrorEnd);
             }
         }
 
         void OnMsfErrorEnd(IAsyncResult result)
         {
-            MsfError.EndInvoke(result);
+            EndInvokeOne<MsfErrorEventArgs>(result);
         }
 
         void OnConnectionBroken()
         {
             if (ConnectionBroken != null)
             {
-                ConnectionBroken.BeginInvoke(this, new EventArgs(), OnConnectionBrokenEnd, this);
+                BeginInvokeEach(ConnectionBroken, new EventArgs(), OnConnectionBrokenEnd);
             }
         }
 
         void OnConnectionBrokenEnd(IAsyncResult result)
         {
-            ConnectionBroken.EndInvoke(result);
+            EndInvokeOne<EventArgs>(result);
         }
 
         void OnMessageProcessed()
         {
             if (MessageProcessed != null)
             {
-                MessageProcessed.BeginInvoke(this, new EventArgs(), OnMessageProcessedEnd, this);
+                BeginInvokeEach(MessageProcessed, new EventArgs(), OnMessageProcessedEnd);
             }
         }
 
         void OnMessageProcessedEnd(IAsyncResult result)
         {
-            MessageProcessed.EndInvoke(result);
+            EndInvokeOne<EventArgs>(result);
         }
 
         void OnTextMessageReceived(string destination, string message, string source, string sourceName)
         {
             if (TextMessageReceived != null)
             {
-                TextMessageReceived.BeginInvoke(this, new TextMessageReceivedEventArgs(destination, message, source, sourceName),
-                    OnTextMessageReceivedEnd, this);
+                BeginInvokeEach(TextMessageReceived, new TextMessageReceivedEventArgs(destination, message, source, sourceName),
+                    OnTextMessageReceivedEnd);
             }
         }
 
         void OnTextMessageReceivedEnd(IAsyncResult result)
         {
-            TextMessageReceived.EndInvoke(result);
+            EndInvokeOne<TextMessageReceivedEventArgs>(result);
+        }
+
+        /// <summary>
+        /// BeginInvoke takes a delegate with a single target, so each subscriber is started on its
+        /// own, and goes with its call so that the same subscriber ends it.
+        /// </summary>
+        void BeginInvokeEach<T>(EventHandler<T> handlers, T e, AsyncCallback end)
+        {
+            foreach (EventHandler<T> handler in handlers.GetInvocationList())
+                handler.BeginInvoke(this, e, end, handler);
+        }
+
+        /// <summary>
+        /// EndInvoke rethrows a subscriber's exception here on the pool thread, where it is dropped
+        /// so that it cannot end the process.
+        /// </summary>
+        static void EndInvokeOne<T>(IAsyncResult result)
+        {
+            try
+            {
+                ((EventHandler<T>)result.AsyncState).EndInvoke(result);
+            }
+            catch (Exception)
+            {}
         }
 
         protected void OnRawData(RawDataEventArgs e)

@@ -308,6 +308,7 @@ namespace Miretra.Protocols.Kirk.Msf
                 catch (SocketException)
                 {
                     // Okay, we couldn't connect.. go back to sleep for a while and try again
+                    connectionBroken = true;
                 }
                 finally
                 {

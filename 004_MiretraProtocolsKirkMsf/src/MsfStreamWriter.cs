@@ -10,6 +10,11 @@ namespace Miretra.Protocols.Kirk.Msf
     public class MsfStreamWriter : BinaryWriter, IMsfStreamWriter
     {
         Encoding encoding;
+        /// <summary>
+        /// Login answers are written on the reading thread and messages on others, so each write
+        /// holds this lock until it is flushed.
+        /// </summary>
+        readonly object writeLock = new object();
         
         public MsfStreamWriter(Stream output, Encoding encoding) : base(output, encoding)
         { 
@@ -23,9 +28,12 @@ namespace Miretra.Protocols.Kirk.Msf
             OnDataSent(s + "\r");
             // A char array goes through the writer's encoding, whereas a single char write would
             // add a length-prefixed string.
-            Write(s.ToCharArray());
-            Write('\r');
-            Flush();
+            lock (writeLock)
+            {
+                Write(s.ToCharArray());
+                Write('\r');
+                Flush();
+            }
         }
 
         public void WriteMessage(IMsfMessage message)
@@ -34,9 +42,12 @@ namespace Miretra.Protocols.Kirk.Msf
             OnDataSent(data + "\r");
             // Messages are encoded explicitly with the same encoding the base writer was built
             // with.
-            Write(encoding.GetBytes(data));
-            Write('\r');
-            Flush();
+            lock (writeLock)
+            {
+                Write(encoding.GetBytes(data));
+                Write('\r');
+                Flush();
+            }
         }
 
         protected void OnDataSent(string data)

@@ -45,9 +45,9 @@ namespace Miretra.Protocols.Kirk.Msf
             // Blocks until the channel returns a reply or its wait times out; the call reference
             // is taken from that reply.
             IMsfMessage reply = commandChannel.WriteMessage(new Msf(Msf.Send, setupEvent));
-            // The reply can be any message type, so the call reference stays null unless it is an
-            // Msf carrying a New part.
-            if (reply.Type == MsfMessageTypes.Msf)
+            // The reply can be any message type, or null when none came, so the call reference
+            // stays null unless it is an Msf carrying a New part.
+            if (reply != null && reply.Type == MsfMessageTypes.Msf)
             {
                 Msf m = (Msf)reply;
                 if (m.New != null)

@@ -162,6 +162,56 @@ namespace Miretra.Tests
             Assert.Equal(expected, args.Reason);
         }
 
+        [Fact]
+        public void RequestWithNoReplyGetsNullNotTheLastMessageRead()
+        {
+            using (var line = new StreamPair())
+            {
+                var channel = new MsfChannelHandler(line.Near, "u", "p", Encoding.ASCII);
+                var session = new ManualResetEvent(false);
+                channel.SessionCreated += (s, e) => session.Set();
+                channel.Start();
+                try
+                {
+                    line.Write(Encoding.ASCII.GetBytes("\n<msf id=\"7\"/>$"));
+                    Assert.True(session.WaitOne(5000));
+                    Thread.Sleep(200);
+                    Assert.Null(channel.WriteMessage(new Msf(Msf.Poll, "7")));
+                }
+                finally
+                {
+                    channel.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void EverySubscriberOfAnEventIsCalledAndTheConnectionStays()
+        {
+            using (var line = new StreamPair())
+            {
+                var channel = new MsfChannelHandler(line.Near, "u", "p", Encoding.ASCII);
+                var first = new ManualResetEvent(false);
+                var released = new ManualResetEvent(false);
+                bool broken = false;
+                channel.CallReleased += (s, e) => first.Set();
+                channel.CallReleased += (s, e) => released.Set();
+                channel.ConnectionBroken += (s, e) => broken = true;
+                channel.Start();
+                try
+                {
+                    line.Write(Encoding.ASCII.GetBytes("\n<msf><rel cr=\"4\"/></msf>$"));
+                    Assert.True(released.WaitOne(5000) && first.WaitOne(5000));
+                    Thread.Sleep(200);
+                    Assert.False(broken);
+                }
+                finally
+                {
+                    channel.Stop();
+                }
+            }
+        }
+
         class RecordingChannel : IMsfChannelHandler
         {
             public readonly List<string> Sent = new List<string>();
