@@ -91,12 +91,14 @@ class Central:
             frame, self.buffer = self.buffer[:end], self.buffer[end + 1:]
             if 0xFE not in frame:
                 continue
-            # The tester sends its checksum unescaped, so the checksum is taken as it is.
-            body = vidiflex_unescape(frame[frame.index(0xFE) + 1:-1])
-            if len(body) < 3:
+            body = vidiflex_unescape(frame[frame.index(0xFE) + 1:])
+            if len(body) < 4:
                 continue
-            src, dst, cmd, data = body[0], body[1], body[2], body[3:]
-            print("   VidiFlex %s from %d to %d, data %s" % (VIDI_NAMES.get(cmd, cmd), src, dst, bytes(data).hex(" ")), flush=True)
+            src, dst, cmd, data, checksum = body[0], body[1], body[2], body[3:-1], 0xFE
+            for byte in body[:-1]:
+                checksum ^= byte
+            print("   VidiFlex %s from %d to %d, data %s, checksum %s" % (VIDI_NAMES.get(cmd, cmd), src, dst, bytes(data).hex(" "),
+                                                                      "ok" if checksum == body[-1] else "WRONG"), flush=True)
             if cmd == VIDI_POLL:
                 self.send(vidiflex_frame(dst, src, VIDI_POLL_RESPONSE), "poll response from %d" % dst)
 

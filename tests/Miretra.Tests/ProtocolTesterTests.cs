@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Miretra.ProtocolTester;
 using Xunit;
 
@@ -117,7 +118,9 @@ namespace Miretra.Tests
             byte checksum = (byte)(0xFE ^ src ^ dst ^ cmd);
             foreach (byte b in data)
                 checksum ^= b;
-            return new byte[] { 0xFE, src, dst, cmd }.Concat(data).Concat(new[] { checksum, (byte)0xFF }).ToArray();
+            // A byte of 0xFD or more goes as 0xFD and its difference to 0xFD.
+            var body = data.Concat(new[] { checksum }).SelectMany(b => b >= 0xFD ? new byte[] { 0xFD, (byte)(b - 0xFD) } : new[] { b });
+            return new byte[] { 0xFE, src, dst, cmd }.Concat(body).Concat(new[] { (byte)0xFF }).ToArray();
         }
 
         /// <summary>Reads frames until one with the given command comes.</summary>
@@ -151,6 +154,12 @@ namespace Miretra.Tests
                     Assert.Equal(VidiFlexFrame(0, 4, 6, expectedData), alarm);
                     // Unit 4 is polled again before it gets another alarm.
                     ReadVidiFlex(line, 1, 4);
+
+                    line.Write(VidiFlexFrame(4, 0, 2));
+                    Thread.Sleep(200);
+                    protocol.SendAlarm("253", "EMERGENCY");
+                    expectedData = new byte[] { 0, 253, 0, 1, 0 }.Concat(Encoding.ASCII.GetBytes("RUM  253        ")).ToArray();
+                    Assert.Equal(VidiFlexFrame(0, 4, 6, expectedData), ReadVidiFlex(line, 6, 4));
                 }
                 finally
                 {

@@ -209,6 +209,9 @@ namespace Miretra.ProtocolTester.Protocols {
                 } while (!disposed);
             }
             catch (IOException) { }
+            // A port closed by Stop throws these from the pending or the next read.
+            catch (ObjectDisposedException) { }
+            catch (TimeoutException) { }
         }
 
         private void Ping() {

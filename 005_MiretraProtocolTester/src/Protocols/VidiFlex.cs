@@ -90,11 +90,11 @@ namespace Miretra.ProtocolTester.Protocols
 				foreach (byte b in data)
 				{
 					sum ^= b;
-					sb.Append((char)b); // Data
+					Escape(sb, b); // Data
 				}
 			}
 
-			sb.Append((char)sum); // CS
+			Escape(sb, sum); // CS
 			sb.Append((char)0xff); // ETX
 
 			lock (transmitQueue)
@@ -103,6 +103,23 @@ namespace Miretra.ProtocolTester.Protocols
 
 			}
 			newMessage.Set();
+		}
+
+		/// <summary>
+		/// A byte of 0xfd or more, which would read as escape, STX or ETX, is sent as 0xfd and its
+		/// difference to 0xfd, the way Parse reads it back.
+		/// </summary>
+		private static void Escape(StringBuilder sb, byte b)
+		{
+			if (b >= 0xfd)
+			{
+				sb.Append((char)0xfd);
+				sb.Append((char)(b - 0xfd));
+			}
+			else
+			{
+				sb.Append((char)b);
+			}
 		}
 
 		private void WriterThread()
@@ -131,6 +148,9 @@ namespace Miretra.ProtocolTester.Protocols
 							bw.Flush();
 							CommunicationTrace.FromLocal(binaryEncoding.GetBytes(s));
 						}
+						// The event holds one signal only, so frames still queued go out on the next
+						// pass without a poll in between.
+						if (transmitQueue.Count > 0) newMessage.Set();
 					}
 				}
 			}
@@ -195,6 +215,13 @@ namespace Miretra.ProtocolTester.Protocols
 			catch (IOException)
 			{
 				// Probably timed out, just quit the thread.
+			}
+			// A port closed by Stop throws these from the pending or the next read.
+			catch (ObjectDisposedException)
+			{
+			}
+			catch (TimeoutException)
+			{
 			}
 		}
 
