@@ -274,11 +274,11 @@ namespace Miretra.Tools.CommunicationTraceViewer
 		delegate void WriteDelegate(string text);
 		private void Write(string text)
 		{
-			// Writes may come from any thread holding the trace lock, so they are marshalled to
-			// the UI thread synchronously.
+			// Writes may come from any thread holding the trace lock, so they are posted to the UI
+			// thread without waiting, as the UI thread may itself be waiting for that lock.
 			if (InvokeRequired)
 			{
-				Invoke(new WriteDelegate(this.Write), text);
+				BeginInvoke(new WriteDelegate(this.Write), text);
 				return;
 			}
 			while (sb.Length > maxLength) StripWord();
@@ -293,7 +293,7 @@ namespace Miretra.Tools.CommunicationTraceViewer
 		{
 			if (InvokeRequired)
 			{
-				Invoke(new WriteLineDelegate(this.WriteLine), text);
+				BeginInvoke(new WriteLineDelegate(this.WriteLine), text);
 				return;
 			}
 			while (sb.Length > maxLength) StripWord(); 
@@ -310,6 +310,8 @@ namespace Miretra.Tools.CommunicationTraceViewer
 
 		protected override void Dispose(bool disposing)
 		{
+			// A viewer disposed while started leaves the trace first.
+			if (disposing) Stop();
 			if (disposing && (components != null))
 			{
 				components.Dispose();

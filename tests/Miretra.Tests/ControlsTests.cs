@@ -120,6 +120,29 @@ namespace Miretra.Tests
             }
         }
 
+        [Fact]
+        public void FlushOnAnotherThreadDoesNotWaitForTheViewersThread()
+        {
+            using (var viewer = new CommunicationTraceViewer())
+            {
+                Listen();
+                IntPtr handle = viewer.Handle;
+                // Its timer stays still, so that a flush still waiting here cannot lock this thread.
+                ((System.Windows.Forms.Timer)typeof(CommunicationTraceViewer).GetField("timer1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(viewer)).Enabled = false;
+                viewer.Start();
+                CommunicationTrace.FromLocal("[05]");
+                // The viewer's thread is busy here, as it is when its timer waits for the trace lock.
+                var flusher = new Thread(CommunicationTrace.Flush);
+                flusher.Start();
+                bool returned = flusher.Join(5000);
+                Application.DoEvents();
+                flusher.Join();
+                viewer.Stop();
+                Assert.True(returned);
+                Assert.Contains("[05]", viewer.Controls[0].Text);
+            }
+        }
+
         static void AssertPainted(Control shape, Point inside, Point border)
         {
             shape.Size = new Size(100, 60);
