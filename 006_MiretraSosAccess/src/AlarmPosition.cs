@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Miretra.SosAccess
@@ -67,11 +68,11 @@ namespace Miretra.SosAccess
     public AlarmPosition(XmlElement element)
     {
       if (element["velocity"] != null)
-        if (!double.TryParse(element["velocity"].InnerText, out velocity))
+        if (!double.TryParse(element["velocity"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out velocity))
           velocity = double.NaN;
 
       if (element["direction"] != null)
-        if (!double.TryParse(element["direction"].InnerText, out direction))
+        if (!double.TryParse(element["direction"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out direction))
           direction = double.NaN;
 
       if (element["pos"] != null)
@@ -90,11 +91,11 @@ namespace Miretra.SosAccess
     /// </summary>
     public void ToXml(XmlElement element)
     {
-      XmlHelper.AppendChild(element, "velocity").InnerText = Velocity.ToString();
-      XmlHelper.AppendChild(element, "direction").InnerText = Direction.ToString();
+      XmlHelper.AppendChild(element, "velocity").InnerText = Velocity.ToString(CultureInfo.InvariantCulture);
+      XmlHelper.AppendChild(element, "direction").InnerText = Direction.ToString(CultureInfo.InvariantCulture);
       XmlHelper.AppendChild(element, "quality").InnerText = Quality.ToString();
       // Two-digit year, then a space and the time, with no fractional seconds.
-      XmlHelper.AppendChild(element, "time").InnerText = TimeStamp.ToString("yyMMdd' 'HH':'mm':'ss");
+      XmlHelper.AppendChild(element, "time").InnerText = TimeStamp.ToString("yyMMdd' 'HH':'mm':'ss", CultureInfo.InvariantCulture);
       if (!string.IsNullOrEmpty(PositionString))
         XmlHelper.AppendChild(element, "pos").InnerText = PositionString;
     }
@@ -135,7 +136,7 @@ namespace Miretra.SosAccess
   {
     public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
     {
-      if (destinationType == typeof(AlarmAddress))
+      if (destinationType == typeof(AlarmPosition))
         return true;
 
       return base.CanConvertTo(context, destinationType);

@@ -246,11 +246,10 @@ namespace Miretra.SosAccess
         /// </summary>
         public bool Validate(List<ValidationReportItem> validationReport)
         {
-            // Receiver is not passed to the validator here, so its mandatory and 20-character
-            // rules are not checked by this method.
             bool valid = true;
             if (!SosAccessElementValidator.ValidateElement(Reference, AttributeOf("Reference"), validationReport)) valid = false;
             if (!SosAccessElementValidator.ValidateElement(Authentication, AttributeOf("Authentication"), validationReport)) valid = false;
+            if (!SosAccessElementValidator.ValidateElement(Receiver, AttributeOf("Receiver"), validationReport)) valid = false;
             if (!SosAccessElementValidator.ValidateElement(Section, AttributeOf("Section"), validationReport)) valid = false;
             if (!SosAccessElementValidator.ValidateElement(TransmitterTime, AttributeOf("TransmitterTime"), validationReport)) valid = false;
             if (!SosAccessElementValidator.ValidateElement(TransmitterCode, AttributeOf("TransmitterCode"), validationReport)) valid = false;

@@ -24,8 +24,8 @@ namespace Miretra.SosAccess
     public event EventHandler<RequestReceivedEventArgs> RequestReceived;
 
     /// <summary>
-    /// The read thread starts inside the constructor. A message that completes before a handler is
-    /// attached is read and dropped.
+    /// The read thread is created here but runs only after Start, so that a handler attached before
+    /// gets the first request too.
     /// </summary>
     public ClientConnection(TcpClient clientSocket)
     {
@@ -34,6 +34,10 @@ namespace Miretra.SosAccess
       socketStream = clientSocket.GetStream();
       streamReader = new XmlStreamReader(socketStream, Encoding.GetEncoding("iso-8859-1"));
       clientThread = new Thread(new ThreadStart(ClientThread));
+    }
+
+    public void Start()
+    {
       clientThread.Start();
     }
 

@@ -28,7 +28,7 @@ namespace Miretra.SosAccess
 
     public override string ToString()
     {
-      return timeStamp.ToString(timeFormat);
+      return timeStamp.ToString(timeFormat, CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -52,6 +52,7 @@ namespace Miretra.SosAccess
                 {
                     ClientConnection clientConnection = new ClientConnection(clientSocket);
                     clientConnection.RequestReceived += new EventHandler<RequestReceivedEventArgs>(client_RequestReceived);
+                    clientConnection.Start();
                     // Locked because Stop walks this list from another thread.
                     lock (connectedClients)
                     {

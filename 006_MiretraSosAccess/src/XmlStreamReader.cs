@@ -72,8 +72,8 @@ namespace Miretra.SosAccess
                             {
                                 case 0: // looking for the next '<' token
                                     if (readSupplyData == '<') parserState = 1;
-                                    // A '/' seen in state 0 is taken as part of a self-closing
-                                    // '/>'. This also matches a '/' in attribute values or text.
+                                    // A '/' seen in state 0 may start a self-closing '/>'; state 4
+                                    // drops it again unless '>' follows at once.
                                     if (readSupplyData == '/') parserState = 4; // end element        
                                     break;
                                 case 1: // just read '<' looking for something that tells us this is a node or a start-element
@@ -96,13 +96,19 @@ namespace Miretra.SosAccess
                                 case 2: // looking for a '>' char with a previous '/'
                                     if (readSupplyData == '>') parserState = 3; // I am done!
                                     break;
-                                case 4: // previous '/' and the current char is not '>'
+                                case 4: // previous '/', looking for the '>' that makes it '/>'
                                     if (readSupplyData == '>')
                                     {
                                         // A self-closing element closes itself, so depth goes back
-                                        // down.
+                                        // down; a self-closing root ends the message here.
                                         tagState--; // We have just get out from somewhere...
-                                        if (tagState == 0) parserState = 2; else parserState = 0;
+                                        if (tagState == 0) parserState = 3; else parserState = 0;
+                                    }
+                                    else
+                                    {
+                                        // The '/' was in an attribute value or text.
+                                        parserState = 0;
+                                        goto case 0;
                                     }
                                     break;
                             }

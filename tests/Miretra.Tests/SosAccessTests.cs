@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -106,6 +107,41 @@ namespace Miretra.Tests
             Assert.Equal(ValidationStatus.Ok, address.Status);
             Assert.Equal(ValidationStatus.TooLong, address.SubItems.Single(item => item.FieldName == "postcode").Status);
             Assert.All(report.Where(item => item != address), item => Assert.Equal(ValidationStatus.Ok, item.Status));
+
+            alarm.Address = null;
+            alarm.Receiver = new string('r', 21);
+            report.Clear();
+            Assert.False(alarm.Validate(report));
+            Assert.Equal(ValidationStatus.TooLong, report.Single(item => item.FieldName == "receiver").Status);
+        }
+
+        [Fact]
+        public void RequestSentRightAfterConnectingReachesTheHandlerAttachedBeforeStart()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var client = new TcpClient();
+            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+            TcpClient accepted = listener.AcceptTcpClient();
+            listener.Stop();
+            new SosAccessMessage(new PingRequest("p-1", "123456789012345", "TT001", "100200")).WriteTo(client.GetStream());
+            client.GetStream().Flush();
+
+            // The server attaches its handler a moment after it has made the connection.
+            var connection = new ClientConnection(accepted);
+            Thread.Sleep(300);
+            var received = new ManualResetEvent(false);
+            connection.RequestReceived += (s, e) => received.Set();
+            connection.Start();
+            try
+            {
+                Assert.True(received.WaitOne(5000));
+            }
+            finally
+            {
+                connection.Terminate();
+                client.Close();
+            }
         }
 
         [Fact]
@@ -144,8 +180,12 @@ namespace Miretra.Tests
         [Fact]
         public void StreamReaderStopsAfterTheRootSoMessagesAreReadOneAtATime()
         {
-            byte[] wire = Wire(new PingRequest("p-1", "123456789012345", "TT001", "100200"), new PingRequest("p-2", "123456789012345", "TT001", "100200"));
+            // A '/' in a value or a text ends no element, and a self-closing root ends its message.
+            byte[] wire = Encoding.ASCII.GetBytes("<hello a=\"x/y\"><a>1/2</a></hello><hello/>")
+                .Concat(Wire(new PingRequest("p-1", "123456789012345", "TT001", "100200"), new PingRequest("p-2", "123456789012345", "TT001", "100200"))).ToArray();
             var reader = new XmlStreamReader(new MemoryStream(wire), Encoding.GetEncoding("iso-8859-1"));
+            Assert.Null(new SosAccessMessage(reader).CommunicationItem);
+            Assert.Null(new SosAccessMessage(reader).CommunicationItem);
             Assert.Equal("p-1", ((PingRequest)new SosAccessMessage(reader).CommunicationItem).Reference);
             Assert.Equal("p-2", ((PingRequest)new SosAccessMessage(reader).CommunicationItem).Reference);
         }
@@ -163,6 +203,34 @@ namespace Miretra.Tests
             Assert.Equal(new DateTime(2024, 5, 6, 17, 8, 9, 10), ProtocolTimeStamp.Parse("2024-05-06 17:08:09.010").AsDateTime());
             Assert.Equal("2024-05-06 17:08:09.010", ProtocolTimeStamp.Parse("2024-05-06 17:08:09.010").ToString());
             Assert.Throws<FormatException>(() => ProtocolTimeStamp.Parse("2024-05-06T17:08:09"));
+        }
+
+        static XmlElement PositionElement(AlarmPosition position)
+        {
+            XmlElement element = new XmlDocument().CreateElement("position");
+            position.ToXml(element);
+            return element;
+        }
+
+        [Fact]
+        public void TimesAndNumbersAreWrittenAndReadTheSameInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+                Assert.Equal("2024-05-06 17:08:09.010", ProtocolTimeStamp.Parse("2024-05-06 17:08:09.010").ToString());
+                Assert.Equal("240506 07:08:09", PositionElement(new AlarmPosition { TimeStamp = new DateTime(2024, 5, 6, 7, 8, 9) })["time"].InnerText);
+
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                XmlElement element = PositionElement(new AlarmPosition { Velocity = 1.5 });
+                Assert.Equal("1.5", element["velocity"].InnerText);
+                Assert.Equal(1.5, new AlarmPosition(element).Velocity);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
