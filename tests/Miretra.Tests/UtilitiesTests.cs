@@ -103,7 +103,7 @@ namespace Miretra.Tests
             ISection root = original.Root;
             root.SetSettingValue("Bool", true);
             root.SetSettingValue("Byte", (byte)7);
-            root.SetSettingValue("DateTime", new DateTime(2024, 5, 6, 7, 8, 9));
+            root.SetSettingValue("DateTime", new DateTime(2024, 5, 6, 7, 8, 9, 10, DateTimeKind.Utc));
             root.SetSettingValue("Guid", Guid.NewGuid());
             root.SetSettingValue("Int", -42);
             root.SetSettingValue("Long", 1L << 40);
@@ -123,6 +123,7 @@ namespace Miretra.Tests
                 var loaded = new ExtensibleConfiguration();
                 XmlConfigurationLoader.ReadConfiguration(file, loaded);
                 AssertSameSection(original.Root, loaded.Root);
+                Assert.Equal(DateTimeKind.Utc, loaded.Root.GetSettingValue<DateTime>("DateTime").Kind);
             }
             finally
             {
@@ -198,6 +199,13 @@ namespace Miretra.Tests
             Assert.Equal(new[] { "Al", "Bo" }, Names(list));
             people.Add(cy);
             Assert.Equal(new[] { "Al", "Bo" }, Names(list));
+
+            // One wrapper goes per removal, so another copy of the entity keeps its own.
+            others.Add(al);
+            others.RemoveAt(2);
+            Assert.Equal(new[] { "Al", "Bo" }, Names(list).OrderBy(name => name));
+            others[1] = bo;
+            Assert.Equal(new[] { "Al", "Bo" }, Names(list).OrderBy(name => name));
         }
 
         [Fact]
@@ -243,11 +251,19 @@ namespace Miretra.Tests
             provider.Actions.Add(action);
             var item = new ToolStripButton();
             provider.SetAttachedAction(item, action);
-            int performed = 0;
+            action.Enabled = false;
+            int performed = 0, actionRuns = 0;
             provider.ActionPerformed += (s, e) => performed++;
+            action.Performed += (s, e) => actionRuns++;
 
             provider.Actions.Remove(action);
             Assert.Null(provider.GetAttachedAction(item));
+            Assert.True(item.Enabled);
+            action.Enabled = true;
+            action.Enabled = false;
+            Assert.True(item.Enabled);
+            item.PerformClick();
+            Assert.Equal(0, actionRuns);
             action.Perform();
             Assert.Equal(0, performed);
         }

@@ -75,7 +75,8 @@ namespace Common.Utilities.Binding
 
         /// <summary>
         /// Replace is handled as insert of the new entity plus removal of the old one. Wrappers are
-        /// matched by reference, so every wrapper of a removed entity goes, even duplicates.
+        /// matched by reference, and one wrapper goes per removed entity, the first found, so the
+        /// wrapper of another copy, or the one just added for the same entity, stays.
         /// </summary>
         private void WrappedList_OnCollectionChanged(object sender, CollectionChangeEventArgs<TEntity> e)
         {
@@ -99,7 +100,10 @@ namespace Common.Utilities.Binding
                 // Поиск удаляемого элемента в коллекции
                 foreach (TEntityWrapper entityWrapper in Items)
                     if (ReferenceEquals(entityWrapper.WrappedEntity, e.ItemRemoved))
+                    {
                         removeList.Add(entityWrapper);
+                        break;
+                    }
 
                 // Удаление обнаруженных
                 foreach (TEntityWrapper entityWrapper in removeList)

@@ -140,7 +140,13 @@ namespace Common.Utilities.Gui
           associationsToRemove.Add( association.Key );
       }
 
-      associationsToRemove.ForEach( component => associations.Remove( component ) );
+      // Each wrapper is unbound first, so its component leaves the action and gets its own enabled
+      // state back.
+      associationsToRemove.ForEach( component =>
+      {
+        associations[ component ].AttachedAction = null;
+        associations.Remove( component );
+      } );
     }
     
     #endregion

@@ -60,7 +60,7 @@ namespace Common.Utilities.Settings
           settingValue = byte.Parse( settingValueElement.InnerText, CultureInfo.InvariantCulture );
         else
         if ( settingValueTypeName.Equals( "DateTime", StringComparison.InvariantCulture ) )
-          settingValue = DateTime.Parse( settingValueElement.InnerText, CultureInfo.InvariantCulture );
+          settingValue = DateTime.Parse( settingValueElement.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind );
         else
         if ( settingValueTypeName.Equals( "Guid", StringComparison.InvariantCulture ) )
           settingValue = new Guid( settingValueElement.InnerText );

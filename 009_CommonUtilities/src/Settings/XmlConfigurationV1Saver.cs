@@ -56,8 +56,9 @@ namespace Common.Utilities.Settings
         else if ( settingValue is DateTime )
         {
           settingValueTypeName = "DateTime";
-          // Invariant formatting here matches the invariant parsing in the loader.
-          settingValueElement.InnerText = ( (DateTime) settingValue ).ToString( CultureInfo.InvariantCulture );
+          // The round-trip form keeps fractions of a second and the Kind; the loader reads it,
+          // and the older invariant form, back.
+          settingValueElement.InnerText = ( (DateTime) settingValue ).ToString( "o", CultureInfo.InvariantCulture );
         }
         else if ( settingValue is Guid )
         {
