@@ -100,6 +100,7 @@ namespace Miretra.WinForms.Graphics {
         #region - Setups -
 
         private void SetupForeground() {
+            if (foregroundPen != null) foregroundPen.Dispose();
             foregroundPen = new Pen(foregroundColor, foregroundPenWidth);
             Invalidate();
         }
@@ -109,6 +110,7 @@ namespace Miretra.WinForms.Graphics {
         /// width or height gets a solid brush because a gradient needs a non-empty rectangle.
         /// </summary>
         private void SetupFill() {
+            if (fillBrush != null) fillBrush.Dispose();
             switch (fillStyle) {
                 case FillStyles.Gradient:
                     if (Width > 0 && Height > 0) {
@@ -165,6 +167,8 @@ namespace Miretra.WinForms.Graphics {
                 if (components != null) {
                     components.Dispose();
                 }
+                fillBrush.Dispose();
+                foregroundPen.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -93,6 +93,7 @@ namespace Miretra.WinForms.Graphics {
         /// marks all use this one pen.
         /// </summary>
         private void SetupForeground() {
+            if (foregroundPen != null) foregroundPen.Dispose();
             foregroundPen = new Pen(foregroundColor, foregroundPenWidth);
             Invalidate();
         }
@@ -105,6 +106,8 @@ namespace Miretra.WinForms.Graphics {
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();
 
+            // The line and its end marks follow the size, so a resize repaints the whole control.
+            SetStyle(ControlStyles.ResizeRedraw, true);
             SetupForeground();
         }
 
@@ -181,6 +184,7 @@ namespace Miretra.WinForms.Graphics {
                 if (components != null) {
                     components.Dispose();
                 }
+                foregroundPen.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -100,6 +100,7 @@ namespace Miretra.WinForms.Graphics {
         #region - Setups -
 
         private void SetupForeground() {
+            if (foregroundPen != null) foregroundPen.Dispose();
             foregroundPen = new Pen(foregroundColor, foregroundPenWidth);
             Invalidate();
         }
@@ -110,6 +111,7 @@ namespace Miretra.WinForms.Graphics {
         /// a gradient over an empty rectangle.
         /// </summary>
         private void SetupFill() {
+            if (fillBrush != null) fillBrush.Dispose();
             switch (fillStyle) {
                 case FillStyles.Gradient:
                     if (Width>0 && Height>0) {
@@ -166,6 +168,8 @@ namespace Miretra.WinForms.Graphics {
                 if (components != null) {
                     components.Dispose();
                 }
+                fillBrush.Dispose();
+                foregroundPen.Dispose();
             }
             base.Dispose(disposing);
         }
