@@ -13,7 +13,11 @@ using Xunit;
 
 namespace Miretra.Tests
 {
-    /// <summary>The classes whose code writes to the one static CommunicationTrace run one at a time.</summary>
+    /// <summary>
+    /// The classes whose code writes to the one static CommunicationTrace run one at a time, and so do
+    /// those that create WinForms controls: Mono's WinForms and GDI+ crash the process when two threads
+    /// use them at once.
+    /// </summary>
     [CollectionDefinition("CommunicationTrace")]
     public class CommunicationTraceCollection
     {

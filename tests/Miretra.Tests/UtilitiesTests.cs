@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Miretra.Tests
 {
+    [Collection("CommunicationTrace")]
     public class UtilitiesTests
     {
         public class Person
