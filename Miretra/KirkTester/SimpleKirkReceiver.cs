@@ -50,7 +50,7 @@ namespace Miretra.KirkTester
 				States state = States.Idle;
 				// Set only after a message has been received, so an ENQ '1' gets the release
 				// indication once per received message and a plain 0x15 0x03 reply otherwise.
-				bool firstTime = false;
+				bool releasePending = false;
 				// Holds the LocalNo of the last setup request; the release indication is addressed
 				// to it and is empty if none has arrived.
 				string localNo = "";
@@ -68,7 +68,7 @@ namespace Miretra.KirkTester
 									state = States.Enquiry;
 									break;
 								
-								case 0x10:
+								case SioNdu.DLE:
 									state = States.DLE;
 									break;
 								
@@ -106,7 +106,7 @@ namespace Miretra.KirkTester
 						case States.WaitForAck:
 							Tools.CommunicationTraceViewer.CommunicationTrace.FromRemote(Tools.CommunicationTraceViewer.CommunicationTraceViewer.Control("[SN][ACK]"));
 							Tools.CommunicationTraceViewer.CommunicationTrace.FromLocal(Tools.CommunicationTraceViewer.CommunicationTraceViewer.Control("[DLE][ETB][TRR]"));
-							w.Write((byte) 0x10);
+							w.Write(SioNdu.DLE);
 							w.Write((byte) 0x17);
 							w.Write((byte) 0x00);
 							state = States.Idle;
@@ -116,7 +116,7 @@ namespace Miretra.KirkTester
 							switch (b)
 							{
 								case (byte) '1':
-									if (firstTime)
+									if (releasePending)
 									{
 										Tools.CommunicationTraceViewer.CommunicationTrace.FromRemote(Tools.CommunicationTraceViewer.CommunicationTraceViewer.Control("[ENQ]1"));
 										// The 3.5 second pause blocks the whole reader thread, so
@@ -131,11 +131,11 @@ namespace Miretra.KirkTester
 										// end marker, then the checksum byte.
 										w.Write((byte) 0x00);
 										w.Write(buffer);
-										w.Write((byte) 0x10);
+										w.Write(SioNdu.DLE);
 										w.Write((byte) 0x1E);
 										w.Write(cs);
 										state = States.WaitForSnAck;
-										firstTime = false;
+										releasePending = false;
 									}
 									else
 									{
@@ -174,7 +174,7 @@ namespace Miretra.KirkTester
 								{
 									state = States.Idle;
 								}
-								if (b == 0x10)
+								if (b == SioNdu.DLE)
 								{
 									escape = true;
 								}
@@ -198,7 +198,7 @@ namespace Miretra.KirkTester
 							w.Write(receiveBuffer[0]);
 							w.Write((byte) 0x06);
 							state = States.Idle;
-							firstTime = true;
+							releasePending = true;
 							
 							// The copy skips the sequence number and the stored DLE of the
 							// end marker, so only the message itself is handed on.

@@ -43,22 +43,22 @@ namespace Miretra.Protocol.Sio.MsfEvents
 
 		protected override byte[] MakeByteArray()
 		{
-			byte[] temp1 = encoding.GetBytes(localNo);
+			byte[] localNoData = encoding.GetBytes(localNo);
 			// Layout: group, code, total length, number bytes, a zero ending the number, reason.
 			// The length byte counts the whole frame and wraps above 255.
-			int len = 5 + temp1.Length;
-     		byte[] temp = new byte[len];
-			temp[0] = (byte) Events.Msf;
-			temp[1] = Code;
-			temp[2] = (byte) len;
+			int len = 5 + localNoData.Length;
+     		byte[] data = new byte[len];
+			data[0] = (byte) Events.Msf;
+			data[1] = Code;
+			data[2] = (byte) len;
 			int count = 3;
 
-			temp1.CopyTo(temp, count);
-			count += temp1.Length;
-			temp[count++] = 0;
-			temp[count++] = reason;
+			localNoData.CopyTo(data, count);
+			count += localNoData.Length;
+			data[count++] = 0;
+			data[count++] = reason;
 
-			return temp;
+			return data;
 
 		}
 	}

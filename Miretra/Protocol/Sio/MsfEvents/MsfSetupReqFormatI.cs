@@ -67,8 +67,8 @@ namespace Miretra.Protocol.Sio.MsfEvents
 			int length = 4 + localNoData.Length + displayTextData.Length + callbackNumberData.Length + 3;
 			byte[] data = new byte[length];
 			
-			data[0] = 0x21;
-			data[1] = 0x20;
+			data[0] = (byte) Events.Msf;
+			data[1] = Code;
 			// The length is cast to a byte, so a message longer than 255 bytes stores only its low
 			// eight bits.
 			data[2] = (byte) length;

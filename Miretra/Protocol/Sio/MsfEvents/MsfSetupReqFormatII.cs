@@ -46,9 +46,7 @@ namespace Miretra.Protocol.Sio.MsfEvents
 				return;
 			}
 			
-			// Read but not used; string extents come from the zero terminators, not from this
-			// byte.
-			int length = data[2];
+			// Byte 2, the length, is not read; string extents come from the zero terminators.
 			
 			setupSpec1 = new SetupSpec1(data[3]);
 			
@@ -162,8 +160,8 @@ namespace Miretra.Protocol.Sio.MsfEvents
 			int length = 4 + localNoData.Length + displayTextData.Length + callbackNumberData.Length + 3 + 6 + 7;
 			byte[] data = new byte[length];
 			
-			data[0] = 0x21;
-			data[1] = 0x20;
+			data[0] = (byte) Events.Msf;
+			data[1] = Code;
 			data[2] = (byte) length;
 			data[3] = setupSpec1.ToByte();
 			
