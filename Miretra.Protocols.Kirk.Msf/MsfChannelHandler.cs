@@ -203,10 +203,10 @@ namespace Miretra.Protocols.Kirk.Msf
             {
                 Int32 reasonVal;
                 // The release reason is parsed as hex; text that is missing or not hex becomes
-                // 0x0f.
+                // UnknownReleaseReason.
                 if (!Int32.TryParse(reason, System.Globalization.NumberStyles.HexNumber, null, out reasonVal))
                 {
-                    reasonVal = 0x0f;
+                    reasonVal = (int)ReleaseReason.UnknownReleaseReason;
                 }
                 BeginInvokeEach(CallReleased, new CallSetupEventArgs(cr, (ReleaseReason)reasonVal), OnCallReleasedEnd);
             }
