@@ -19,9 +19,7 @@ namespace Miretra.ProtocolTester {
 
         public ushort ToUInt16() {
             // Byte swap and reverse each is done here only!
-            ushort e = (ushort)(Reflect((byte)(crc >> 8)) | (Reflect((byte)crc) << 8));
-
-            return e;
+            return (ushort)(Reflect((byte)(crc >> 8)) | (Reflect((byte)crc) << 8));
         }
 
         // Reverse byte algorithm
@@ -40,7 +38,7 @@ namespace Miretra.ProtocolTester {
             // Rotates the 16-bit register by one byte before the input is mixed in.
             crc = (ushort)(((byte)(crc >> 8)) | (crc << 8));
             crc ^= b;
-            crc ^= (ushort)((byte)(crc & 0xff) >> 4);
+            crc ^= (ushort)((crc & 0xff) >> 4);
             crc ^= (ushort)((crc << 8) << 4);
             crc ^= (ushort)(((crc & 0xff) << 4) << 1);
         }

@@ -19,13 +19,13 @@ namespace Miretra.ProtocolTester
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RoomUnitControl));
 			this.labelLCD = new System.Windows.Forms.Label();
-			this.label1 = new System.Windows.Forms.Label();
+			this.labelId = new System.Windows.Forms.Label();
 			this.textBoxId = new System.Windows.Forms.TextBox();
 			this.buttonAlarm = new System.Windows.Forms.Button();
 			this.buttonReset = new System.Windows.Forms.Button();
-			this.rectangle1 = new Miretra.WinForms.Graphics.Rectangle();
-			this.button1 = new System.Windows.Forms.Button();
-			this.rectangle2 = new Miretra.WinForms.Graphics.Rectangle();
+			this.rectangleBackground = new Miretra.WinForms.Graphics.Rectangle();
+			this.buttonDelete = new System.Windows.Forms.Button();
+			this.rectangleTitleBar = new Miretra.WinForms.Graphics.Rectangle();
 			this.SuspendLayout();
 			// 
 			// labelLCD
@@ -41,14 +41,14 @@ namespace Miretra.ProtocolTester
 			this.labelLCD.TabIndex = 10;
 			this.labelLCD.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// label1
+			// labelId
 			// 
-			this.label1.AutoSize = true;
-			this.label1.Location = new System.Drawing.Point(3, 32);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(18, 13);
-			this.label1.TabIndex = 9;
-			this.label1.Text = "ID";
+			this.labelId.AutoSize = true;
+			this.labelId.Location = new System.Drawing.Point(3, 32);
+			this.labelId.Name = "labelId";
+			this.labelId.Size = new System.Drawing.Size(18, 13);
+			this.labelId.TabIndex = 9;
+			this.labelId.Text = "ID";
 			// 
 			// textBoxId
 			// 
@@ -82,62 +82,62 @@ namespace Miretra.ProtocolTester
 			this.buttonReset.UseVisualStyleBackColor = false;
 			this.buttonReset.Click += new System.EventHandler(this.buttonReset_Click);
 			// 
-			// rectangle1
+			// rectangleBackground
 			// 
-			this.rectangle1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this.rectangleBackground.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 				| System.Windows.Forms.AnchorStyles.Left)
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.rectangle1.FillAngle = 45F;
-			this.rectangle1.FillColor = System.Drawing.Color.White;
-			this.rectangle1.FillStyle = Miretra.WinForms.Graphics.Rectangle.FillStyles.Gradient;
-			this.rectangle1.ForegroundPenWidth = 1;
-			this.rectangle1.GradientColor = System.Drawing.Color.Gainsboro;
-			this.rectangle1.Location = new System.Drawing.Point(2, 55);
-			this.rectangle1.Name = "rectangle1";
-			this.rectangle1.Size = new System.Drawing.Size(157, 121);
-			this.rectangle1.TabIndex = 11;
-			this.rectangle1.Text = "rectangle1";
+			this.rectangleBackground.FillAngle = 45F;
+			this.rectangleBackground.FillColor = System.Drawing.Color.White;
+			this.rectangleBackground.FillStyle = Miretra.WinForms.Graphics.Rectangle.FillStyles.Gradient;
+			this.rectangleBackground.ForegroundPenWidth = 1;
+			this.rectangleBackground.GradientColor = System.Drawing.Color.Gainsboro;
+			this.rectangleBackground.Location = new System.Drawing.Point(2, 55);
+			this.rectangleBackground.Name = "rectangleBackground";
+			this.rectangleBackground.Size = new System.Drawing.Size(157, 121);
+			this.rectangleBackground.TabIndex = 11;
+			this.rectangleBackground.Text = "rectangleBackground";
 			// 
-			// button1
+			// buttonDelete
 			// 
-			this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.button1.BackColor = System.Drawing.Color.Transparent;
-			this.button1.FlatAppearance.BorderSize = 0;
-			this.button1.Image = ((System.Drawing.Image)(resources.GetObject("button1.Image")));
-			this.button1.Location = new System.Drawing.Point(139, 1);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(21, 21);
-			this.button1.TabIndex = 12;
-			this.button1.UseVisualStyleBackColor = false;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.buttonDelete.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.buttonDelete.BackColor = System.Drawing.Color.Transparent;
+			this.buttonDelete.FlatAppearance.BorderSize = 0;
+			this.buttonDelete.Image = ((System.Drawing.Image)(resources.GetObject("buttonDelete.Image")));
+			this.buttonDelete.Location = new System.Drawing.Point(139, 1);
+			this.buttonDelete.Name = "buttonDelete";
+			this.buttonDelete.Size = new System.Drawing.Size(21, 21);
+			this.buttonDelete.TabIndex = 12;
+			this.buttonDelete.UseVisualStyleBackColor = false;
+			this.buttonDelete.Click += new System.EventHandler(this.buttonDelete_Click);
 			// 
-			// rectangle2
+			// rectangleTitleBar
 			// 
-			this.rectangle2.Dock = System.Windows.Forms.DockStyle.Top;
-			this.rectangle2.FillAngle = 0F;
-			this.rectangle2.FillColor = System.Drawing.Color.SteelBlue;
-			this.rectangle2.FillStyle = Miretra.WinForms.Graphics.Rectangle.FillStyles.Gradient;
-			this.rectangle2.ForegroundPenWidth = 1;
-			this.rectangle2.GradientColor = System.Drawing.Color.WhiteSmoke;
-			this.rectangle2.Location = new System.Drawing.Point(0, 0);
-			this.rectangle2.Name = "rectangle2";
-			this.rectangle2.Size = new System.Drawing.Size(163, 23);
-			this.rectangle2.TabIndex = 13;
-			this.rectangle2.Text = "rectangle2";
+			this.rectangleTitleBar.Dock = System.Windows.Forms.DockStyle.Top;
+			this.rectangleTitleBar.FillAngle = 0F;
+			this.rectangleTitleBar.FillColor = System.Drawing.Color.SteelBlue;
+			this.rectangleTitleBar.FillStyle = Miretra.WinForms.Graphics.Rectangle.FillStyles.Gradient;
+			this.rectangleTitleBar.ForegroundPenWidth = 1;
+			this.rectangleTitleBar.GradientColor = System.Drawing.Color.WhiteSmoke;
+			this.rectangleTitleBar.Location = new System.Drawing.Point(0, 0);
+			this.rectangleTitleBar.Name = "rectangleTitleBar";
+			this.rectangleTitleBar.Size = new System.Drawing.Size(163, 23);
+			this.rectangleTitleBar.TabIndex = 13;
+			this.rectangleTitleBar.Text = "rectangleTitleBar";
 			// 
 			// RoomUnitControl
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.buttonDelete);
 			this.Controls.Add(this.labelLCD);
 			this.Controls.Add(this.buttonAlarm);
 			this.Controls.Add(this.buttonReset);
-			this.Controls.Add(this.rectangle1);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.rectangleBackground);
+			this.Controls.Add(this.labelId);
 			this.Controls.Add(this.textBoxId);
-			this.Controls.Add(this.rectangle2);
+			this.Controls.Add(this.rectangleTitleBar);
 			this.Name = "RoomUnitControl";
 			this.Size = new System.Drawing.Size(163, 179);
 			this.ResumeLayout(false);
@@ -147,12 +147,12 @@ namespace Miretra.ProtocolTester
 		#endregion
 
 		private System.Windows.Forms.Label labelLCD;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label labelId;
 		private System.Windows.Forms.TextBox textBoxId;
 		private System.Windows.Forms.Button buttonAlarm;
 		private System.Windows.Forms.Button buttonReset;
-		private Miretra.WinForms.Graphics.Rectangle rectangle1;
-		private System.Windows.Forms.Button button1;
-		private Miretra.WinForms.Graphics.Rectangle rectangle2;
+		private Miretra.WinForms.Graphics.Rectangle rectangleBackground;
+		private System.Windows.Forms.Button buttonDelete;
+		private Miretra.WinForms.Graphics.Rectangle rectangleTitleBar;
 	}
 }

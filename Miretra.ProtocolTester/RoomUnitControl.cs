@@ -62,7 +62,7 @@ namespace Miretra.ProtocolTester
 				IdChanged(this, new EventArgs());
 		}
 
-		private void button1_Click(object sender, EventArgs e)
+		private void buttonDelete_Click(object sender, EventArgs e)
 		{
 			if (DeleteClicked != null)
 				DeleteClicked(this, new EventArgs());

@@ -158,13 +158,13 @@ namespace Miretra.ProtocolTester.Protocols {
                             state = States.MessageSizeLow;
                             break;
                         case States.MessageSizeLow:
-                            messageSize = (int)incoming;
+                            messageSize = incoming;
                             state = States.MessageSizeHigh;
                             break;
                         case States.MessageSizeHigh:
                             // Little-endian 16-bit size. Subtracting 6 gives the payload length; a
                             // size of 19 gives 13 payload bytes before the two checksum bytes.
-                            messageSize |= (int)incoming << 8;
+                            messageSize |= incoming << 8;
                             messageSize -= 6;
                             receiveIndex = 0;
                             state = States.Receive;
@@ -181,12 +181,12 @@ namespace Miretra.ProtocolTester.Protocols {
                             }
                             break;
                         case States.ReceiveChecksumLow:
-                            receivedChecksum = (int)incoming;
+                            receivedChecksum = incoming;
                             state = States.ReceiveChecksumHigh;
                             break;
                         case States.ReceiveChecksumHigh:
                             // The checksum is assembled but never compared with a computed value.
-                            receivedChecksum |= (int)incoming << 8;
+                            receivedChecksum |= incoming << 8;
                             state = States.Idle;
                             
                             byte[] incomingMessage = new byte[receiveIndex];

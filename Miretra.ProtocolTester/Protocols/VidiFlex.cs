@@ -284,7 +284,7 @@ namespace Miretra.ProtocolTester.Protocols
 						// Bit 4 of the fifth byte selects activate or deactivate, and the low four
 						// bits give the signal number.
 						string msg = (data[4] & 0x10) != 0 ? "ACTIVATE" : "DEACTIVATE";
-						msg += " signal " + (int)(data[4] & 0xF);
+						msg += " signal " + (data[4] & 0xF);
 						CommunicationTrace.FromRemote("Remote Control, Address: " + data[3].ToString("D") + " Type: " + msg);
 						SendMessage(dest, (byte)VidiFlexCommands.ACKNOWLEDGE, new byte[] { }); // Send ack
 					}
@@ -302,7 +302,7 @@ namespace Miretra.ProtocolTester.Protocols
 
 		private byte ConvertType(string t)
 		{
-			byte type = 2;
+			byte type = (byte)VidiFlexAlarmType.Activate2;
 			switch (t)
 			{
 				case "EMERGENCY":
@@ -384,12 +384,12 @@ namespace Miretra.ProtocolTester.Protocols
 						// The alarm text is 16 bytes: "RUM " plus the id right-aligned in 4, then
 						// space-filled or cut at 16. For example, id "7" gives "RUM    7" and
 						// eight spaces.
-						string id2 = "RUM " + id.PadLeft(4);
+						string alarmText = "RUM " + id.PadLeft(4);
 						for (int k = 0; k < 16; k++)
 						{
 							char x = ' ';
-							if (k < id2.Length)
-								x = id2[k];
+							if (k < alarmText.Length)
+								x = alarmText[k];
 							data[5 + k] = (byte)x;
 						}
 						SendMessage((byte)i, (byte)VidiFlexCommands.FIRE_ALARM, data);
