@@ -23,8 +23,7 @@ namespace Miretra.BoschNursecallTester
         {
             // Reflecting each byte and swapping them reverses all 16 bits, returning the register
             // to Kermit's reflected bit order.
-            var rebuilt = (UInt16)(Reflect((byte)(crc >> 8)) | (Reflect((byte)(crc)) << 8));
-            return rebuilt;
+            return (UInt16)(Reflect((byte)(crc >> 8)) | (Reflect((byte)(crc)) << 8));
         }
 
         private byte Reflect(byte b)
