@@ -52,11 +52,11 @@ namespace Miretra.SosAccess
     /// Missing child elements leave their fields null. The properties are read-only, so this
     /// constructor and the three-argument one are the only ways to set them.
     /// </summary>
-    public AlarmAction(XmlElement actionElemet)
+    public AlarmAction(XmlElement actionElement)
     {
-      type = SosAccessElementDeserializer.DeserializeElement<string>(actionElemet, AttributeOf("Type"));
-      text = SosAccessElementDeserializer.DeserializeElement<string>(actionElemet, AttributeOf("Text"));
-      address = SosAccessElementDeserializer.DeserializeElement<string>(actionElemet, AttributeOf("Address"));
+      type = SosAccessElementDeserializer.DeserializeElement<string>(actionElement, AttributeOf("Type"));
+      text = SosAccessElementDeserializer.DeserializeElement<string>(actionElement, AttributeOf("Text"));
+      address = SosAccessElementDeserializer.DeserializeElement<string>(actionElement, AttributeOf("Address"));
     }
 
     public AlarmAction()

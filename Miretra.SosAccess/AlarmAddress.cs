@@ -135,8 +135,7 @@ namespace Miretra.SosAccess
     {
       if (destinationType == typeof(string) && value is AlarmAddress)
       {
-        AlarmAddress addr = (AlarmAddress)value;
-        return addr.ToString();
+        return value.ToString();
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }

@@ -146,8 +146,7 @@ namespace Miretra.SosAccess
     {
       if (destinationType == typeof(string) && value is AlarmPosition)
       {
-        AlarmPosition pos = (AlarmPosition)value;
-        return pos.ToString();
+        return value.ToString();
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }

@@ -41,9 +41,9 @@ namespace Miretra.SosAccess
                 // After Stop the listener is stopped and set to null, so the callback returns
                 // before touching it.
                 if (disposed) return;
-                TcpListener serversSocket = (TcpListener)asyncResult.AsyncState;
+                TcpListener listener = (TcpListener)asyncResult.AsyncState;
 
-                TcpClient clientSocket = serversSocket.EndAcceptTcpClient(asyncResult);
+                TcpClient clientSocket = listener.EndAcceptTcpClient(asyncResult);
                 ClientConnectingEventArgs eventArgs = new ClientConnectingEventArgs(clientSocket.Client.RemoteEndPoint);
                 // Subscribers can set Reject to refuse the client; the socket is then closed
                 // without creating a connection.

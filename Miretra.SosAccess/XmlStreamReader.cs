@@ -55,30 +55,30 @@ namespace Miretra.SosAccess
             {
                 do
                 {
-                    int readSupplyData = this.Read();
-                    if (readSupplyData != -1) // EOF
+                    int character = this.Read();
+                    if (character != -1) // EOF
                     {
                         // Only whitespace before the first non-blank character is skipped;
                         // everything after it is kept.
-                        if (!(this.skipBlanks && Char.IsWhiteSpace((char)readSupplyData)))
+                        if (!(this.skipBlanks && Char.IsWhiteSpace((char)character)))
                         {
                             this.skipBlanks = false;
 
-                            buffer[i + index] = (char)readSupplyData;
+                            buffer[i + index] = (char)character;
                             i++; // Update the buffer index
                             // ---------- Parser starts here -----------
                             // This loop can be viewd as a state machine with 5 different states
                             switch (parserState)
                             {
                                 case 0: // looking for the next '<' token
-                                    if (readSupplyData == '<') parserState = 1;
+                                    if (character == '<') parserState = 1;
                                     // A '/' seen in state 0 may start a self-closing '/>'; state 4
                                     // drops it again unless '>' follows at once.
-                                    if (readSupplyData == '/') parserState = 4; // end element        
+                                    if (character == '/') parserState = 4; // end element        
                                     break;
                                 case 1: // just read '<' looking for something that tells us this is a node or a start-element
                                     parserState = 0;
-                                    if (readSupplyData == '/') // end element
+                                    if (character == '/') // end element
                                     {
                                         tagState--; // End of current tag.
                                         if (tagState == 0) parserState = 2;
@@ -87,17 +87,17 @@ namespace Miretra.SosAccess
                                     {
                                         // Declarations and comments starting with '<?' or '<!' do
                                         // not count as elements.
-                                        if (readSupplyData == '?' || readSupplyData == '!') break;  // Just a node. Keep state as it was
+                                        if (character == '?' || character == '!') break;  // Just a node. Keep state as it was
                                         // The first real start tag lifts depth from -1 to 1.
                                         if (tagState < 0) tagState = 0;
                                         tagState++; // Start new tag
                                     }
                                     break;
                                 case 2: // looking for a '>' char with a previous '/'
-                                    if (readSupplyData == '>') parserState = 3; // I am done!
+                                    if (character == '>') parserState = 3; // I am done!
                                     break;
                                 case 4: // previous '/', looking for the '>' that makes it '/>'
-                                    if (readSupplyData == '>')
+                                    if (character == '>')
                                     {
                                         // A self-closing element closes itself, so depth goes back
                                         // down; a self-closing root ends the message here.
