@@ -13,16 +13,16 @@ namespace Common.Utilities.Collections
     public static bool Contains< T >( ICollection< T > collection, T t, IEqualityComparer< T > comparer )
     {
       // An empty collection gives false.
-      bool usedToBeEqual = false;
+      bool found = false;
       foreach ( T u in collection )
       {
         if ( comparer.Equals( t, u ) )
         {
-          usedToBeEqual = true;
+          found = true;
           break;
         }
       }
-      return usedToBeEqual;
+      return found;
     }
 
     /// <summary>
